@@ -1,0 +1,11 @@
+namespace Core.App.Helpers;
+
+using System.IO;
+
+public static class AccessHelper
+{
+    public static void SetFullAccessDeep(DirectoryInfo directory)
+    {
+        CmdHelper.ExecuteCommand($"icacls \"{directory.FullName}\" /grant \"*S-1-1-0:(OI)(CI)F\" /T /C /Q");
+    }
+}
