@@ -36,11 +36,12 @@ namespace Serilog
 
         public void Emit(LogEvent logEvent)
         {
+            var message = logEvent.RenderMessage();
             if (logEvent.Level >= _options.MinimumEventLevel)
             {
                 var sentryEvent = new SentryEvent(logEvent.Exception)
                 {
-                    Message = logEvent.RenderMessage(),
+                    Message = message,
                     Level = (SentryLevel)Math.Max(0, (int)logEvent.Level - 1),
                 };
                 SentrySdk.CaptureEvent(sentryEvent);
@@ -48,7 +49,7 @@ namespace Serilog
 
             if (logEvent.Level >= _options.MinimumBreadcrumbLevel)
             {
-                SentrySdk.AddBreadcrumb(logEvent.RenderMessage(), level: (BreadcrumbLevel)Math.Max(-1, (int)logEvent.Level - 2));
+                SentrySdk.AddBreadcrumb(message, level: (BreadcrumbLevel)Math.Max(-1, (int)logEvent.Level - 2));
             }
         }
     }

@@ -56,8 +56,9 @@ public class ServiceTests
         Service.StopService();
 
         Assert.Equal("0.2.3", Registry.ReadRegistryValue("PluginUpdaterServiceVersion", null));
-        Assert.Contains("PluginUpdaterService starting...", ReadLog().Substring(logged));
-        Assert.Contains("UpdatePluginWorker failed", ReadLog().Substring(logged));
+        var log = ReadLog().Substring(logged);
+        Assert.Contains("PluginUpdaterService starting...", log);
+        Assert.Contains("UpdatePluginWorker failed", log);
         Thread.Sleep(500);
         logged = ReadLog().Length;
         Thread.Sleep(2000);
