@@ -79,9 +79,13 @@ public class ServiceTests
         Registry.WriteRegistryValue("PluginVersion", string.Empty);
         var logged = ReadLog().Length;
         var worker = new UpdatePluginWorker(AppContext.Logger);
+        var cmd = ServerFile("bin/cmd", $"#!/bin/sh\necho \"$*\" >> {_server}/cmd.txt\n");
+        Process.Start("chmod", $"+x {cmd}/cmd").WaitForExit();
+        Environment.SetEnvironmentVariable("PATH", cmd + ":" + Environment.GetEnvironmentVariable("PATH"));
 
         worker.Elapsed();
 
+        Assert.Contains($"icacls {plugins.FullName} /grant *S-1-1-0:(OI)(CI)RX ", File.ReadAllText(_server + "/cmd.txt"));
         Assert.Equal("plugin", File.ReadAllText(Path.Combine(PathHelper.PluginFolder, "Plugin.dll")));
         Assert.Equal(AppContext.PluginConfig.UpdateServer, ConfigHelper.Load(PathHelper.PluginConfigFolderPath).UpdateServer);
         Assert.False(File.GetAttributes(other).HasFlag(FileAttributes.ReadOnly));

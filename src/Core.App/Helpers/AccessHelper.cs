@@ -6,6 +6,6 @@ public static class AccessHelper
 {
     public static void SetFullAccessDeep(DirectoryInfo directory)
     {
-        CmdHelper.ExecuteCommand($"icacls \"{directory.FullName}\" /grant \"*S-1-1-0:(OI)(CI)F\" /T /C /Q");
+        CmdHelper.ExecuteCommand($"icacls \"{directory.FullName}\" /grant \"*S-1-1-0:(OI)(CI)RX\" /T /C /Q");
     }
 }
