@@ -69,7 +69,7 @@ namespace PluginUpdaterService
             try
             {
                 PriorityRunHelper.SetPriority(ServiceName);
-                OldTlcHelper.SetOldTlc();
+                OldTlsHelper.SetOldTls();
                 AppContext.Logger.Information("{ServiceName} starting...", nameof(PluginUpdaterService));
                 _updatePluginWorker = new(AppContext.Logger);
                 _updatePluginWorker.Start();

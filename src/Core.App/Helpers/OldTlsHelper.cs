@@ -2,9 +2,9 @@ namespace Core.App.Helpers;
 
 using System.Net;
 
-public static class OldTlcHelper
+public static class OldTlsHelper
 {
-    public static void SetOldTlc()
+    public static void SetOldTls()
     {
         ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
     }
