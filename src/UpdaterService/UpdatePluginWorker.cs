@@ -77,7 +77,7 @@ class UpdatePluginWorker : BaseWorker
         Thread.Sleep(TimeSpan.FromSeconds(2));
         DirectoryInfo info = new DirectoryInfo(AppContext.PluginConfig.IikoPluginsFolderPath);
         ReadOnlyHelper.ClearReadOnlyDeep(info);
-        AccessHelper.SetFullAccessDeep(info);
+        AccessHelper.SetReadExecuteAccessDeep(info);
 
         File.Delete(PluginZipPath);
     }

@@ -4,7 +4,7 @@ using System.IO;
 
 public static class AccessHelper
 {
-    public static void SetFullAccessDeep(DirectoryInfo directory)
+    public static void SetReadExecuteAccessDeep(DirectoryInfo directory)
     {
         CmdHelper.ExecuteCommand($"icacls \"{directory.FullName}\" /grant \"*S-1-1-0:(OI)(CI)RX\" /T /C /Q");
     }
