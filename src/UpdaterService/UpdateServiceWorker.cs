@@ -84,15 +84,14 @@ internal class UpdateServiceWorker : BaseWorker
         using (var zip = ZipFile.OpenRead(UpdaterZipPath))
         {
             zip.Entries
-                .Select(i => new { oldFilePath = Path.Combine(UpdaterFolderPath, i.Name) })
-                .Select(i => new { isExist = File.Exists(i.oldFilePath), i.oldFilePath })
-                .Where(i => i.isExist)
+                .Select(i => Path.Combine(UpdaterFolderPath, i.Name))
+                .Where(File.Exists)
                 .ToList()
-                .ForEach(i => { File.Delete(i.oldFilePath); });
+                .ForEach(File.Delete);
         }
 
         //распаковка в текущую папку
-        System.IO.Compression.ZipFile.ExtractToDirectory(UpdaterZipPath, UpdaterFolderPath);
+        ZipFile.ExtractToDirectory(UpdaterZipPath, UpdaterFolderPath);
 
         ServiceHelper.InstallService(UpdaterExePath);
 
