@@ -34,7 +34,7 @@ class UpdatePluginWorker : BaseWorker
 
         _newVersion = WebHelper.GetLastPluginVersion(AppContext.PluginConfig.UpdateServer);
 
-        if (Version.TryParse(_newVersion, out var newVersion))
+        if (Version.TryParse(_newVersion, out _))
         {
             string oldVersion = Registry.ReadRegistryValue(PluginVersionRegistryName, string.Empty);
             if (_newVersion != oldVersion)
